@@ -1,0 +1,7 @@
+namespace GallaTor.Data.Common;
+
+public enum DatabaseShrinkMode {
+    Default,
+    NoTruncate,
+    TruncateOnly
+}

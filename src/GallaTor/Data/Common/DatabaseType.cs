@@ -1,0 +1,6 @@
+namespace GallaTor.Data.Common;
+
+public enum DatabaseType {
+    Oracle,
+    SqlServer
+}

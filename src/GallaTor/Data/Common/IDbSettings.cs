@@ -1,0 +1,7 @@
+namespace GallaTor.Data.Common;
+
+public interface IDbSettings {
+    DatabaseType DatabaseType {
+        get;
+    }
+}

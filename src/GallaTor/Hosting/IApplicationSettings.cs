@@ -1,0 +1,4 @@
+namespace GallaTor.Hosting;
+
+public interface IApplicationSettings {
+}

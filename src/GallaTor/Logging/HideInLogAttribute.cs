@@ -1,0 +1,5 @@
+namespace GallaTor.Logging;
+
+[AttributeUsage(AttributeTargets.Property)]
+public sealed class HideInLogAttribute: Attribute {
+}

@@ -1,0 +1,3 @@
+namespace GallaTor.Monitoring;
+
+public delegate void TickProgress(int percent);
