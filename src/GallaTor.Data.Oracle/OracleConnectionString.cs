@@ -1,3 +1,4 @@
+using System.Text;
 using GallaTor.Extensions;
 
 namespace GallaTor.Data.Oracle;
@@ -50,7 +51,7 @@ public sealed class OracleConnectionString: DbConnectionString {
             settings.Password = string.Empty;
         }
 
-        var compl = new System.Text.StringBuilder();
+        var compl = new StringBuilder();
 
         foreach (var keyValue in parsedCnxString) {
             if (!string.IsNullOrEmpty(keyValue.Key)) {
